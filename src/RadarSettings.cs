@@ -1,0 +1,8 @@
+using UnityEngine;
+using Sirenix.OdinInspector;
+
+[System.Serializable]
+public class RadarSettings
+{
+
+}
