@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class WeaponBase : MonoBehaviour {
+
+	public string[] TargetTag;
+	public string[] IgnoreTag;
+}
