@@ -41,13 +41,13 @@ public static class Commands
                 if (button == null) return "no active button " + a[1];
                 if (!button.interactable) return a[1] + " is not interactable";
                 Host.PointerOverUI = true;
-                button.onClick.Invoke();
+                Press(() => button.onClick.Invoke());
                 Frames(1);
                 return "clicked " + a[1];
             case "toggle":
                 var toggle = UnityEngine.Object.FindObjectsOfType<Toggle>().FirstOrDefault(t => t.name == a[1]);
                 if (toggle == null) return "no active toggle " + a[1];
-                toggle.isOn = !toggle.isOn;
+                Press(() => toggle.isOn = !toggle.isOn);
                 Frames(1);
                 return a[1] + " is " + (toggle.isOn ? "on" : "off");
             case "key":
@@ -68,6 +68,13 @@ public static class Commands
             default:
                 return "unknown command " + a[0];
         }
+    }
+
+    /// <summary>As the event system does, what a UI handler throws is logged.</summary>
+    static void Press(Action press)
+    {
+        try { press(); }
+        catch (Exception e) { Debug.LogException(e); }
     }
 
     static void Drag(Vector2 from, Vector2 to)

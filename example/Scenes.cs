@@ -244,6 +244,7 @@ public static class Scenes
         for (int level = 1; level <= LevelManager.instance.Levels.Count; level++)
         {
             var lb = UI("LevelButton" + level, map.transform).AddComponent<LevelButton>();
+            lb.QuestData = new QuestData();
             var unlock = UI("Level" + level, lb.transform);
             lb.UnlockGO = unlock;
             lb.ButtonC = unlock.AddComponent<Button>();

@@ -472,12 +472,13 @@ namespace UnityEngine
             for (var t = src.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
+                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))) continue;
                     var v = CloneValue(f.GetValue(src), f.FieldType, map);
                     if (v != Skip) f.SetValue(dst, v);
                 }
         }
 
+        static bool Serializable(Type t) => !t.IsValueType && !typeof(Object).IsAssignableFrom(t) && t.IsDefined(typeof(SerializableAttribute), false);
         static bool IsList(Type t) => t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>);
 
         static object CloneValue(object v, Type type, Dictionary<object, object> map)
@@ -487,7 +488,7 @@ namespace UnityEngine
             {
                 if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
                 if (IsList(type)) return Activator.CreateInstance(type);
-                return null;
+                return Serializable(type) ? Activator.CreateInstance(type, true) : null;
             }
             if (v is Object uo) return map.TryGetValue(uo, out var mapped) ? mapped : uo;
             var t = v.GetType();
@@ -505,7 +506,7 @@ namespace UnityEngine
                 foreach (var e in (IList)v) n.Add(CloneValue(e, t.GetGenericArguments()[0], map));
                 return n;
             }
-            if (t.IsDefined(typeof(SerializableAttribute), false))
+            if (Serializable(t))
             {
                 var n = Activator.CreateInstance(t, true);
                 CopyFields(v, n, map);

@@ -157,7 +157,7 @@ namespace UnityEngine
 
         static void Deliver(Collider to, string name, object arg)
         {
-            if (!to) return;
+            if (!to || !to.gameObject.activeInHierarchy) return;
             var targets = new List<GameObject> { to.gameObject };
             var rb = to.attachedRigidbody;
             if (rb != null && rb.gameObject != to.gameObject) targets.Add(rb.gameObject);
