@@ -254,9 +254,9 @@ public static class Scenes
             lb.LockedGO.AddComponent<Button>();
             lb.LockedGO.AddComponent<Image>();
             lb.StarBackground = UI("Stars", unlock.transform);
-            lb.Star1 = UI("Star1", lb.StarBackground.transform).AddComponent<Image>();
-            lb.Star2 = UI("Star2", lb.StarBackground.transform).AddComponent<Image>();
-            lb.Star3 = UI("Star3", lb.StarBackground.transform).AddComponent<Image>();
+            lb.Star1 = Star("Star1", lb.StarBackground.transform);
+            lb.Star2 = Star("Star2", lb.StarBackground.transform);
+            lb.Star3 = Star("Star3", lb.StarBackground.transform);
         }
     }
 
@@ -385,7 +385,7 @@ public static class Scenes
         helper.AddComponent<HelperManager>();
         var steps = new[] {
             (HelperManager.ESteps.Click_StoreButton, HelperScreen.EPauseType.Spawn, "tutorial_shop"),
-            (HelperManager.ESteps.Select_TurretInStore, HelperScreen.EPauseType.Time, "tutorial_select_turret"),
+            (HelperManager.ESteps.Select_TurretInStore, HelperScreen.EPauseType.Spawn, "tutorial_select_turret"),
             (HelperManager.ESteps.Click_ConfirmBuildOkeyButton, HelperScreen.EPauseType.Spawn, "tutorial_confirm_build"),
             (HelperManager.ESteps.Select_LevelUpTarret, HelperScreen.EPauseType.Time, "tutorial_select_turret_upgrade"),
             (HelperManager.ESteps.Click_TurretUpgradeButton, HelperScreen.EPauseType.Time, "tutorial_upgrade") };
@@ -441,6 +441,13 @@ public static class Scenes
         var label = UI(name, parent).AddComponent<Text>();
         label.text = text;
         return label;
+    }
+
+    static Image Star(string name, Transform parent)
+    {
+        var star = UI(name, parent).AddComponent<Image>();
+        Label("Star", star.transform, "*");
+        return star;
     }
 
     static Text Translated(Text label, string key)
