@@ -35,7 +35,7 @@ public class TurretSkills : ScriptableObject
                 for (int i = 0; i < _bulleterSkills.Count; i++)
                 {
                     if (_bulleterSkills[i] == null)
-                        _bulleterSkills.RemoveAt(i);
+                        _bulleterSkills.RemoveAt(i--);
                     else
                     {
                         _bulleterSkills[i].Level = i + 1;
@@ -72,7 +72,7 @@ public class TurretSkills : ScriptableObject
                 for (int i = 0; i < _vulleterSkills.Count; i++)
                 {
                     if (_vulleterSkills[i] == null)
-                        _vulleterSkills.RemoveAt(i);
+                        _vulleterSkills.RemoveAt(i--);
                     else
                     {
                         _vulleterSkills[i].Level = i + 1;
@@ -105,7 +105,7 @@ public class TurretSkills : ScriptableObject
                 for (int i = 0; i < _rocketerSkills.Count; i++)
                 {
                     if (_rocketerSkills[i] == null)
-                        _rocketerSkills.RemoveAt(i);
+                        _rocketerSkills.RemoveAt(i--);
                     else
                     {
                         _rocketerSkills[i].Level = i + 1;
@@ -138,7 +138,7 @@ public class TurretSkills : ScriptableObject
                 for (int i = 0; i < _sonicSkills.Count; i++)
                 {
                     if (_sonicSkills[i] == null)
-                        _sonicSkills.RemoveAt(i);
+                        _sonicSkills.RemoveAt(i--);
                     else
                     {
                         _sonicSkills[i].Level = i + 1;
