@@ -349,7 +349,8 @@ public static class Scenes
         Translated(Label("PauseTitle", pause.transform, "Pause"), "pause");
         Button("ResumeButton", pause.transform, pause.Hide);
         Button("RestartButton", pause.transform, ui.onReloadGame);
-        Button("MainMenuButton", pause.transform, ui.LoadMainMenu);
+        var menu = Button("MainMenuButton", pause.transform, pause.Hide);
+        menu.onClick.AddListener(ui.LoadMainMenu);
 
         var complete = UI("CompleteScreen", canvas.transform, false).AddComponent<CompleteScreen>();
         UI("WindowBackground", complete.transform).AddComponent<Animator>();
