@@ -23,7 +23,6 @@ namespace UnityEngine
             set { if (this is Component c) c.gameObject.m_Name = value; else m_Name = value; }
         }
 
-        public int GetInstanceID() => m_Id;
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         public static implicit operator bool(Object o) => !(o is null) && !o.m_Destroyed;
@@ -230,16 +229,6 @@ namespace UnityEngine
             if (!co.m_Done) Engine.s_Coroutines.Add(co);
             return co;
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_Done = true; }
-        public void StopAllCoroutines() { foreach (var c in Engine.s_Coroutines) if (c.m_Owner == this) c.m_Done = true; }
-        public void Invoke(string methodName, float time) => StartCoroutine(InvokeLater(methodName, time)).m_IsInvoke = true;
-        public void CancelInvoke() { foreach (var c in Engine.s_Coroutines) if (c.m_Owner == this && c.m_IsInvoke) c.m_Done = true; }
-        IEnumerator InvokeLater(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Engine.Call(this, methodName, null);
-        }
-        public static void print(object message) => Debug.Log(message);
     }
 
     public class ScriptableObject : Object
@@ -267,7 +256,7 @@ namespace UnityEngine
         internal object m_Wait;
         internal float m_Until;
         internal int m_Frame;
-        internal bool m_Done, m_IsInvoke;
+        internal bool m_Done;
     }
 
     /// <summary>What the start and the tests drive in place of the engine's own loop.</summary>
@@ -552,10 +541,8 @@ namespace UnityEngine
         internal static void Frame(float dt)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = dt;
             Time.s_DeltaTime = dt * Time.timeScale;
             Time.time += Time.s_DeltaTime;
-            Time.unscaledTime += dt;
             RunStarts();
             if (Time.fixedDeltaTime > 0)
             {

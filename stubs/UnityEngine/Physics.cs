@@ -50,7 +50,6 @@ namespace UnityEngine
         public bool isKinematic;
         public bool useGravity = true;
 
-        public void AddForce(Vector3 force) => velocity += force / mass * Time.fixedDeltaTime;
         public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0)
         {
             var dir = transform.position - explosionPosition + Vector3.up * upwardsModifier;
@@ -92,14 +91,6 @@ namespace UnityEngine
                 if (c.Raycast(ray, out var hit, maxDistance)) hits.Add(hit);
             return hits.ToArray();
         }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
-        {
-            var hits = RaycastAll(ray, maxDistance);
-            hitInfo = hits.OrderBy(h => h.distance).FirstOrDefault();
-            return hits.Length > 0;
-        }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity)
-            => Raycast(new Ray(origin, direction), out hitInfo, maxDistance);
 
         /// <summary>One fixed step: move the bodies, then send Enter/Stay/Exit for the pairs that touch.</summary>
         internal static void Step(float dt)

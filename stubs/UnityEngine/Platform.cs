@@ -16,9 +16,7 @@ namespace UnityEngine
         internal static float s_DeltaTime;
         internal static bool s_InFixed;
         public static float time { get; internal set; }
-        public static float unscaledTime { get; internal set; }
         public static float deltaTime => s_InFixed ? fixedDeltaTime : s_DeltaTime;
-        public static float unscaledDeltaTime { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1;
         public static int frameCount { get; internal set; }
@@ -40,7 +38,6 @@ namespace UnityEngine
         internal static Vector3 s_MousePosition;
         public static Vector3 mousePosition => s_MousePosition;
         public static bool GetKeyDown(KeyCode key) => s_Down.Contains(key);
-        public static bool GetKey(KeyCode key) => s_Down.Contains(key);
         public static bool GetMouseButton(int button) => button == 0 && s_Mouse;
         public static bool GetMouseButtonDown(int button) => button == 0 && s_Mouse && !s_MousePrevious;
         public static bool GetMouseButtonUp(int button) => button == 0 && !s_Mouse && s_MousePrevious;
