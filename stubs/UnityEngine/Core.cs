@@ -551,7 +551,7 @@ namespace UnityEngine
                 {
                     s_FixedAccumulator -= Time.fixedDeltaTime;
                     Time.s_InFixed = true;
-                    foreach (var b in Behaviours()) if (b.isActiveAndEnabled && b.m_Started) Send(b, "FixedUpdate");
+                    Each("FixedUpdate");
                     Physics.Step(Time.fixedDeltaTime);
                     Time.s_InFixed = false;
                 }
@@ -560,9 +560,9 @@ namespace UnityEngine
             else s_FixedAccumulator = 0;
             RunStarts();
             MouseMessages();
-            foreach (var b in Behaviours()) if (b.isActiveAndEnabled && b.m_Started) Send(b, "Update");
+            Each("Update");
             RunCoroutines();
-            foreach (var b in Behaviours()) if (b.isActiveAndEnabled && b.m_Started) Send(b, "LateUpdate");
+            Each("LateUpdate");
             foreach (var d in s_DestroyQueue.ToArray())
                 if (d.time <= Time.time)
                 {
@@ -600,11 +600,22 @@ namespace UnityEngine
         }
         static void MouseMessage(string name)
         {
-            if (!s_MouseTarget) return;
-            var rb = s_MouseTarget.GetComponentInParent<Rigidbody>();
-            foreach (var b in s_MouseTarget.GetComponents<MonoBehaviour>()) Send(b, name);
-            if (rb != null && rb.gameObject != s_MouseTarget)
-                foreach (var b in rb.gameObject.GetComponents<MonoBehaviour>()) Send(b, name);
+            if (s_MouseTarget) SendToBody(s_MouseTarget, name, null);
+        }
+
+        /// <summary>A collider's message goes to its object and, when another, to its rigidbody's object.</summary>
+        internal static void SendToBody(GameObject go, string name, object arg)
+        {
+            var rb = go.GetComponentInParent<Rigidbody>();
+            foreach (var target in rb != null && rb.gameObject != go ? new[] { go, rb.gameObject } : new[] { go })
+                foreach (var b in target.GetComponents<MonoBehaviour>())
+                    if (b.m_Awoken && !b.m_Destroyed) Call(b, name, arg);
+        }
+
+        /// <summary>A per-frame message to every started, active and enabled behaviour.</summary>
+        static void Each(string name)
+        {
+            foreach (var b in Behaviours()) if (b.isActiveAndEnabled && b.m_Started) Send(b, name);
         }
 
         internal static void Step(Coroutine co)

@@ -148,13 +148,7 @@ namespace UnityEngine
 
         static void Deliver(Collider to, string name, object arg)
         {
-            if (!to || !to.gameObject.activeInHierarchy) return;
-            var targets = new List<GameObject> { to.gameObject };
-            var rb = to.attachedRigidbody;
-            if (rb != null && rb.gameObject != to.gameObject) targets.Add(rb.gameObject);
-            foreach (var go in targets)
-                foreach (var b in go.GetComponents<MonoBehaviour>())
-                    if (b.m_Awoken && !b.m_Destroyed) Engine.Call(b, name, arg);
+            if (to && to.gameObject.activeInHierarchy) Engine.SendToBody(to.gameObject, name, arg);
         }
     }
 }
