@@ -21,6 +21,9 @@ public static class Scenes
         _registered = true;
         Host.SceneBuilder = Build;
         Host.BuildAssets(RegisterAssets);
+        Host.ScenesInBuild.Add("_MainMenu2");
+        for (int level = 1; level <= LevelManager.instance.Levels.Count; level++)
+            Host.ScenesInBuild.Add("Level" + level);
     }
 
     // ---- assets ---------------------------------------------------------------------------------------
@@ -234,7 +237,8 @@ public static class Scenes
     static void MainMenu()
     {
         Camera("Main Camera", new Vector3(0, 10, -10));
-        new GameObject("LiveOverTime").AddComponent<LiveOverTime>();
+        if (UnityEngine.Object.FindObjectOfType<LiveOverTime>() == null) // kept over loads: made once
+            new GameObject("LiveOverTime").AddComponent<LiveOverTime>();
         var canvas = Canvas();
         var mainUI = UI("MainUI", canvas.transform).AddComponent<MainUI>();
         mainUI.LevelText = Label("SelectedLevel", mainUI.transform, "");

@@ -19,6 +19,8 @@ public class GameManager : MonoBehaviour {
 	void Start ()
 	{
 		_instance = this;
+		Time.timeScale = 1f;
+		Time.fixedDeltaTime = 0.02f;
 		Money = LevelManager.instance.getLevel(Level).StartMoney;
 	}
 
@@ -31,11 +33,12 @@ public class GameManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Gives the player money, a negative amount pays
+	/// Gives the player money, a negative amount pays; the shown upgrade button follows it
 	/// </summary>
 	public void GiveMoney(int money)
 	{
 		Money += money;
+		GameUI.getInstance().RedrawUpgradeButton();
 	}
 
 	void Win()

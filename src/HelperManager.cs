@@ -34,6 +34,16 @@ public class HelperManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// A step screen still showing closes when the level ends, won or lost; the step stays not completed
+	/// </summary>
+	void Update()
+	{
+		if (GameManager.getInstance().FinishGame)
+			foreach (HelperScreen screen in _screens)
+				screen.gameObject.SetActive(false);
+	}
+
+	/// <summary>
 	/// Present, enabled and not finished
 	/// </summary>
 	public static bool isActive()

@@ -91,11 +91,25 @@ public class FlowTests : GameTest
         Assert.Equal(1, Time.timeScale);
         Assert.Equal("", TextNamed("WaweLabel").text);
 
-        Run("wait 0.1", "click MenuButton", "click MainMenuButton");
+        Run("wait 0.1", "toggle X2Speed", "click MenuButton", "click MainMenuButton");
         Assert.True(Find<GameUI>().LoadingScreen.activeSelf);
         Run("wait 0.1");
         Assert.Equal("_MainMenu2", SceneManager.GetActiveScene().name);
         Assert.NotNull(Find<MapManager>());
+
+        Run("click PlayButton", "wait 0.1");
+        Assert.Equal("Level2", SceneManager.GetActiveScene().name);
+        Assert.Equal((1f, 0.02f), (Time.timeScale, Time.fixedDeltaTime));
+        Win();
+        var log = new StringWriter();
+        var console = Console.Out;
+        Console.SetOut(log);
+        try { Run("click NextLevelButton", "wait 0.1"); }
+        finally { Console.SetOut(console); }
+        Assert.Equal("Level2", SceneManager.GetActiveScene().name);
+        Assert.Equal(GameUI.EScreenMode.CompleteScreen, GameUI.getInstance().ScreenMode);
+        Assert.Single(log.ToString().Split('\n'), l => l.StartsWith("Error: Scene 'Level3'"));
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact] // job 11
@@ -174,6 +188,21 @@ public class FlowTests : GameTest
         Run("click UpgradeButton");
         Assert.Null(Shown());
         Assert.False(HelperManager.isActive());
+    }
+
+    [Fact]
+    public void LosingWhileAStepShowsClosesItAndOpensTheFailScreen()
+    {
+        Load("Level1");
+        BuildTurret();
+        Run("click TestDebug3");
+        for (int i = 0; i < 1500 && Shown() == null; i++) Commands.Frames(1);
+        Assert.Equal(HelperManager.ESteps.Select_LevelUpTarret, Shown().Step);
+        Find<PlayerBuild>().ApplyDamage(Hit(100));
+        Run("wait 1");
+        Assert.Equal(GameUI.EScreenMode.UnCompleteScreen, GameUI.getInstance().ScreenMode);
+        Assert.Null(Shown());
+        Assert.False(HelperManager.instance.isCompletedStep(HelperManager.ESteps.Select_LevelUpTarret));
     }
 
     [Fact] // job 13
@@ -294,6 +323,8 @@ public class FlowTests : GameTest
     [Fact] // job 16
     public void DebugButtonsBackgroundAndDebugText()
     {
+        Load("_MainMenu2");
+        System.Threading.Thread.Sleep(1500);
         Load("Level2");
         var turret = BuildTurret();
         Run("click TestDebug3");
@@ -310,6 +341,6 @@ public class FlowTests : GameTest
         Assert.Equal(RenderMode.ScreenSpaceCamera, Find<Canvas>().renderMode);
         Load("_MainMenu2");
         Run("background");
-        Assert.True(PlayerPrefs.GetInt("online_second", -1) >= 0);
+        Assert.True(PlayerPrefs.GetInt("online_second") >= 1); // since the game started, not since this map load
     }
 }

@@ -104,8 +104,11 @@ public class PlayTests : GameTest
         Assert.True(tb.NameGO.activeSelf);
         Assert.Equal("150 $", TextNamed("UpgradeMoney").text);
         Assert.False(ButtonNamed("UpgradeButton").interactable);
+        GameManager.getInstance().Money = 100;
         tb.GetTurret().GiveExp(50);
         Assert.Equal(1, GameUI.getInstance().UpgradeButtonProgressValue.fillAmount);
+        Assert.False(ButtonNamed("UpgradeButton").interactable);
+        GameManager.getInstance().GiveMoney(50); // a kill's reward reaches the price
         Assert.True(ButtonNamed("UpgradeButton").interactable);
     }
 

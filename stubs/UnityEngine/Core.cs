@@ -266,6 +266,8 @@ namespace UnityEngine
         public static bool PointerOverUI;
         /// <summary>Builds the named scene's objects when it is loaded.</summary>
         public static Action<string> SceneBuilder;
+        /// <summary>The scenes in the build: SceneManager loads no other.</summary>
+        public static readonly List<string> ScenesInBuild = new List<string>();
 
         public static void RegisterAsset(string path, Object asset)
         {

@@ -1,5 +1,5 @@
 // Stand-in for Unity's scene manager: a load happens at the end of the frame; no scene files, the start's
-// Host.SceneBuilder makes each scene's objects.
+// Host.SceneBuilder makes each scene's objects. Only the scenes the start names in Host.ScenesInBuild load.
 using UnityEngine.Events;
 
 namespace UnityEngine.Events
@@ -25,12 +25,23 @@ namespace UnityEngine.SceneManagement
 
         public static Scene GetActiveScene() => s_Active;
         public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-            => s_Pending = (sceneName, mode, null, 0);
+        {
+            if (InBuild(sceneName)) s_Pending = (sceneName, mode, null, 0);
+        }
         public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
         {
+            if (!InBuild(sceneName)) return null;
             var op = new AsyncOperation();
             s_Pending = (sceneName, mode, op, 1);
             return op;
+        }
+
+        /// <summary>As Unity does, a scene not in the build is refused with a logged error and nothing loads.</summary>
+        static bool InBuild(string sceneName)
+        {
+            if (Host.ScenesInBuild.Contains(sceneName)) return true;
+            Debug.LogError("Scene '" + sceneName + "' couldn't be loaded because it has not been added to the build settings");
+            return false;
         }
 
         /// <summary>An asynchronous load reports progress for one frame, then loads like LoadScene.</summary>
