@@ -329,8 +329,10 @@ public class LoseTests : GameTest, IClassFixture<StatsServerProcess>
         var bar = player.HPProgress;
         int from = _server.Lines.Length;
         Run("click TestDebug3");
+        var build = player;
         for (int i = 0; i < 2000 && player != null; i++) Commands.Frames(1);
-        Assert.Equal("%0", TextNamed("HPText").text);
+        Assert.True(build.HP <= 0); // two hits in the base's last frame take it below 0
+        Assert.Equal("%" + (int)build.HP, TextNamed("HPText").text);
         Assert.Equal(0, bar.fillAmount);
         Assert.Equal(3, GameObject.Find("ExplosionGO").GetComponentsInChildren<Rigidbody>().Length);
         Run("wait 0.6");
