@@ -192,7 +192,7 @@ public class BulletSettings   {
 			_lazer.ClearHopTargets();
 			_subLazer.ClearHopTargets();
 			
-			NextAttackTime = Time.time + UnityEngine.Random.Range(AttackSpeedMin,AttackSpeedMax);
+			NextAttackTime = Time.time + UnityEngine.Random.Range(getMinAttackTime(),getMaxAttackTime());
 			LazerGO.SetActive(false);
 			ResetLazerVertext();
 			
@@ -359,7 +359,7 @@ public class BulletSettings   {
 				_fireAnimatorIndex = 0;
 			
 			//Set Next Attack
-			NextAttackTime = Time.time + UnityEngine.Random.Range(AttackSpeedMin,AttackSpeedMax);
+			NextAttackTime = Time.time + UnityEngine.Random.Range(getMinAttackTime(),getMaxAttackTime());
 			
 			
 			//Handle The MuzzleFlash

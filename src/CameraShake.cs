@@ -28,6 +28,8 @@ public class CameraShake : MonoBehaviour {
 			float _current = Mathf.Lerp(0,shakeAmount,Time.time);
 			transform.localPosition = Random.insideUnitSphere * _current;
 		}
+		else
+			transform.localPosition = Vector3.zero;
 		
 		if(Time.time > _time)
 		{

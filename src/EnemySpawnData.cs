@@ -77,6 +77,7 @@ public class EnemySpawnData
             var p = "Enemys/" + path + "/" + name + EnemyInfo.Level;
 
             var prefab = Resources.Load(p) as GameObject;
+            if (prefab == null) return null;
 
 
             var data = prefab.GetComponent<Enemy>();

@@ -164,6 +164,9 @@ public class GameUI : MonoBehaviour
         Camera.main.targetTexture = null;
         RenderTexture.active = null;
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(rt);
+        Destroy(screenShot);
+        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(filename));
         System.IO.File.WriteAllBytes(filename, bytes);
         Debug.Log(string.Format("Took screenshot to: {0}", filename));
         Application.OpenURL(filename);

@@ -57,13 +57,14 @@ public class JALNEBEXProc
         _appVersion = Application.version;
         _appName = Application.productName;
 
-        // The platform is always reported as Android. The version is the SDK_INT read below, so
-        // level 26 is sent as "API 26".
+        // The platform is always reported as Android. On an Android device the version is the
+        // SDK_INT read below, so level 26 is sent as "API 26"; elsewhere it stays "-".
         _platform = "Android";
         _platformVersion = "-";
 
-        using (AndroidJavaClass sdk_version = new AndroidJavaClass("android.os.Build$VERSION"))
-            _platformVersion = "API " + sdk_version.GetStatic<int>("SDK_INT");
+        if (Application.platform == RuntimePlatform.Android)
+            using (AndroidJavaClass sdk_version = new AndroidJavaClass("android.os.Build$VERSION"))
+                _platformVersion = "API " + sdk_version.GetStatic<int>("SDK_INT");
    
         _deviceID = SystemInfo.deviceUniqueIdentifier;
         // If reading the device name throws, the post sends "-" and construction still goes on.

@@ -128,7 +128,7 @@ public class Language
         string text = getInstance()[name];
         if (pars != null)
         {
-            for (int i = 0; i < pars.Length; i++)
+            for (int i = pars.Length - 1; i >= 0; i--)
             {
                 text = text.Replace("%value" + (i + 1), pars[i].ToString());
             }

@@ -19,6 +19,8 @@ public class PlayerBuild : MonoBehaviour {
 
 	public void ApplyDamage(Damage dmg)
 	{
+		if (HP <= 0)
+			return;
 		HP -= dmg.getDamage();
 		UpdateProgress();
 		if (HP <= 0)

@@ -38,6 +38,9 @@ public class ScreenShot : MonoBehaviour
         Texture2D image = new Texture2D(256, 256);
         image.ReadPixels(new Rect(0, 0, renderTex.width, renderTex.height), 0, 0);
         image.Apply();
+        RenderTexture.active = null;
+        cam.targetTexture = null;
+        Destroy(renderTex);
         return image;
     }
 

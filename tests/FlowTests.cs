@@ -117,8 +117,7 @@ public class FlowTests : GameTest
     {
         Load("Level2");
         var dir = Path.GetFullPath(Path.Combine(Application.dataPath, "..", "ScreenShoots"));
-        Directory.CreateDirectory(dir); // the start's build makes this folder beside its data folder
-        var before = Directory.GetFiles(dir);
+        var before = Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0];
         Run("key Space");
         var shot = Directory.GetFiles(dir).Except(before).Single();
         var bytes = File.ReadAllBytes(shot);

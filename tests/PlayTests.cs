@@ -47,6 +47,8 @@ public class PlayTests : GameTest
         var ui = GameUI.getInstance();
         Assert.True(ui.CountRingGO.activeSelf);
         Assert.NotNull(Find<EnemyPicture>().GetComponent<Image>().sprite);
+        Assert.Null(RenderTexture.active); // the picture's render texture is let go
+        Assert.Null(Find<ScreenShot>().cam.targetTexture);
         Run("wait 5.1");
         Assert.False(ui.CountRingGO.activeSelf);
         Assert.Equal("Cars 1/2", TextNamed("WaweLabel").text);
@@ -110,6 +112,11 @@ public class PlayTests : GameTest
         Assert.False(ButtonNamed("UpgradeButton").interactable);
         GameManager.getInstance().GiveMoney(50); // a kill's reward reaches the price
         Assert.True(ButtonNamed("UpgradeButton").interactable);
+        var shots = tb.GetTurret().BulletSettings;
+        shots.Skill.MinAttackTime = shots.Skill.MaxAttackTime = 10; // a skill's attack time adds to the turret's
+        shots.NextAttackTime = 0;
+        shots.Fire();
+        Assert.True(shots.NextAttackTime >= Time.time + shots.AttackSpeedMin + 10);
     }
 
     [Fact] // job 6
@@ -331,7 +338,7 @@ public class LoseTests : GameTest, IClassFixture<StatsServerProcess>
         Run("click TestDebug3");
         var build = player;
         for (int i = 0; i < 2000 && player != null; i++) Commands.Frames(1);
-        Assert.True(build.HP <= 0); // two hits in the base's last frame take it below 0
+        Assert.True(build.HP <= 0); // a hit larger than the HP left takes it below 0
         Assert.Equal("%" + (int)build.HP, TextNamed("HPText").text);
         Assert.Equal(0, bar.fillAmount);
         Assert.Equal(3, GameObject.Find("ExplosionGO").GetComponentsInChildren<Rigidbody>().Length);
@@ -341,5 +348,18 @@ public class LoseTests : GameTest, IClassFixture<StatsServerProcess>
         while (!_server.Lines.Skip(from).Any(l => l.Contains("proc=UnsuccessfulLevel par1=2 par2=0")) && System.DateTime.Now < until)
             Commands.Frames(1);
         Assert.Contains(_server.Lines.Skip(from), l => l.Contains("proc=UnsuccessfulLevel par1=2 par2=0"));
+    }
+
+    [Fact]
+    public void ASecondHitInTheBasesLastFrameBreaksItOnce()
+    {
+        Load("Level2");
+        var player = Find<PlayerBuild>();
+        player.HP = 1;
+        var hit = new GameObject("Hit").AddComponent<Damage>();
+        hit.Damage = 5;
+        player.ApplyDamage(hit);
+        player.ApplyDamage(hit);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<Transform>(), t => t.name == "ExplosionGO");
     }
 }

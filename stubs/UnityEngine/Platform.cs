@@ -135,11 +135,14 @@ namespace UnityEngine
         Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
     }
 
+    public enum RuntimePlatform { Android = 11, LinuxPlayer = 13 }
+
     public static class Application
     {
         static Assembly Entry => Assembly.GetEntryAssembly() ?? typeof(Application).Assembly;
         public static string productName => Entry.GetName().Name;
         public static string version => Entry.GetName().Version?.ToString(3) ?? "1.0.0";
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static string identifier => "local." + productName.ToLowerInvariant();
         public static string dataPath => Path.Combine(AppContext.BaseDirectory, productName + "_Data");
         public static string persistentDataPath
@@ -166,10 +169,10 @@ namespace UnityEngine
         public static string deviceModel => RuntimeInformation.OSDescription;
     }
 
-    /// <summary>No Android device here: every static answers its default.</summary>
+    /// <summary>No Android device here: as the engine does off Android, making one throws.</summary>
     public class AndroidJavaClass : IDisposable
     {
-        public AndroidJavaClass(string className) { }
+        public AndroidJavaClass(string className) => throw new PlatformNotSupportedException("AndroidJavaClass is only supported on Android");
         public T GetStatic<T>(string fieldName) => default;
         public void Dispose() { }
     }
