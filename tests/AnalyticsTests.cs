@@ -41,7 +41,7 @@ public sealed class StatsServerProcess : IDisposable
     }
 }
 
-/// <summary>Job 14: JALNEBEXProc's posts against the stats server stand-in.</summary>
+/// <summary>JALNEBEXProc's posts against the stats server stand-in.</summary>
 public class AnalyticsTests : GameTest, IClassFixture<StatsServerProcess>
 {
     readonly StatsServerProcess _server;
@@ -71,7 +71,7 @@ public class AnalyticsTests : GameTest, IClassFixture<StatsServerProcess>
 
     void UntilPrinted(string text) => Until(() => Printed.Any(l => l.Contains(text)));
 
-    [Fact] // job 14
+    [Fact]
     public void InstallIsPostedOnceThenEvents()
     {
         Load("Level2");

@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 9-13, 15 and 16: winning, leaving a level, screenshot, tutorial, languages, editor data, small parts.</summary>
+/// <summary>Winning, leaving a level, screenshot, tutorial, languages, editor data, small parts.</summary>
 public class FlowTests : GameTest
 {
     static Damage Hit(float damage)
@@ -34,7 +34,7 @@ public class FlowTests : GameTest
 
     static HelperScreen Shown() => Find<HelperScreen>();
 
-    [Fact] // job 9
+    [Fact]
     public void ClearingTheLastWaveWinsAndTheX2GiftDoublesIt()
     {
         Load("Level2");
@@ -72,7 +72,7 @@ public class FlowTests : GameTest
         Assert.Equal(600, new GamePref().Money);
     }
 
-    [Fact] // job 10
+    [Fact]
     public void NextLevelReloadAndMainMenuLeaveTheLevel()
     {
         Load("Level1");
@@ -112,7 +112,7 @@ public class FlowTests : GameTest
         Assert.DoesNotContain("Exception", log.ToString());
     }
 
-    [Fact] // job 11
+    [Fact]
     public void SpaceWritesAPngScreenshot()
     {
         Load("Level2");
@@ -145,7 +145,7 @@ public class FlowTests : GameTest
         Assert.False(PauseScreen.getInstance().isPaused());
     }
 
-    [Fact] // job 12
+    [Fact]
     public void TutorialLeadsThroughShopAndBuildOnce()
     {
         Load("Level1");
@@ -204,7 +204,7 @@ public class FlowTests : GameTest
         Assert.False(HelperManager.instance.isCompletedStep(HelperManager.ESteps.Select_LevelUpTarret));
     }
 
-    [Fact] // job 13
+    [Fact]
     public void LabelsShowTheChosenLanguage()
     {
         PlayerPrefs.SetInt("game_lang", 2);
@@ -243,7 +243,7 @@ public class FlowTests : GameTest
         Assert.Equal("upgrade", lang.LangText.KeyName);
     }
 
-    [Fact] // job 15
+    [Fact]
     public void EditorButtonsFillLevelAndSkillData()
     {
         var levels = ScriptableObject.CreateInstance<LevelManager>();
@@ -319,7 +319,7 @@ public class FlowTests : GameTest
         }
     }
 
-    [Fact] // job 16
+    [Fact]
     public void DebugButtonsBackgroundAndDebugText()
     {
         Load("_MainMenu2");

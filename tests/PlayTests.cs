@@ -4,7 +4,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 1-8 as a player plays them, then the rules they rest on.</summary>
+/// <summary>The level map and a level as a player plays them, then the rules they rest on.</summary>
 public class PlayTests : GameTest
 {
     static int Money => GameManager.getInstance().Money;
@@ -18,7 +18,7 @@ public class PlayTests : GameTest
         return done();
     }
 
-    [Fact] // job 1
+    [Fact]
     public void MapShowsSavedProgressSelectsTheNextLevelAndPlaysTheTappedOne()
     {
         Load("_MainMenu2");
@@ -39,7 +39,7 @@ public class PlayTests : GameTest
         Assert.Equal("Level1", SceneManager.GetActiveScene().name);
     }
 
-    [Fact] // job 2
+    [Fact]
     public void CountdownShowsTheComingEnemyThenTheWaveWalksTheWay()
     {
         Load("Level2");
@@ -60,7 +60,7 @@ public class PlayTests : GameTest
         Assert.Equal("Heavy tanks 2/2", TextNamed("WaweLabel").text);
     }
 
-    [Fact] // job 3
+    [Fact]
     public void ShopBuildsTheChosenTurretOnAnAreaAndConfirmPaysForIt()
     {
         Load("Level2");
@@ -80,7 +80,7 @@ public class PlayTests : GameTest
         Assert.True(ButtonNamed("ShopButton").gameObject.activeInHierarchy);
     }
 
-    [Fact] // job 4
+    [Fact]
     public void ReadyTurretShootsTheComingEnemyDeadAndEarnsXp()
     {
         Load("Level2");
@@ -92,7 +92,7 @@ public class PlayTests : GameTest
         Assert.True(turret.getCurrentXP() >= 40);
     }
 
-    [Fact] // job 5
+    [Fact]
     public void TappingATurretSelectsItAndShowsItsUpgrade()
     {
         var saved = new System.IO.StringWriter();
@@ -119,7 +119,7 @@ public class PlayTests : GameTest
         Assert.True(shots.NextAttackTime >= Time.time + shots.AttackSpeedMin + 10);
     }
 
-    [Fact] // job 6
+    [Fact]
     public void PauseStopsTimeAndHidesTheHudUntilClosed()
     {
         Load("Level2");
@@ -140,7 +140,7 @@ public class PlayTests : GameTest
         Assert.Equal(1, Time.timeScale);
     }
 
-    [Fact] // job 7
+    [Fact]
     public void X2DoublesTimeAndHalvesFlyingBodiesOnce()
     {
         Load("Level2");
@@ -316,7 +316,7 @@ public class PlayTests : GameTest
     }
 }
 
-/// <summary>Job 8 with the stats server stand-in, to see the post.</summary>
+/// <summary>Losing a level, with the stats server stand-in to see the post.</summary>
 public class LoseTests : GameTest, IClassFixture<StatsServerProcess>
 {
     readonly StatsServerProcess _server;
@@ -327,7 +327,7 @@ public class LoseTests : GameTest, IClassFixture<StatsServerProcess>
         System.Environment.SetEnvironmentVariable("http_proxy", server.Proxy);
     }
 
-    [Fact] // job 8
+    [Fact]
     public void EnemyFireBreaksTheBaseAndTheLevelFails()
     {
         Load("Level2");
