@@ -48,7 +48,7 @@ public class GameUI : MonoBehaviour
     public GameObject LoadingScreen;
     public GameObject ADLoadingScreen;
 
-    private XKODAD jalnebex;
+    private XKODAD x2GiftAd;
 
     public EScreenMode ScreenMode
     {
@@ -372,12 +372,12 @@ public class GameUI : MonoBehaviour
 
     public void onX2Gift()
     {
-        if (jalnebex == null)
+        if (x2GiftAd == null)
         {
-            jalnebex = new XKODAD(this, ADLoadingScreen);
+            x2GiftAd = new XKODAD(this, ADLoadingScreen);
         }
 
-        jalnebex.RequestX2Gift(() =>
+        x2GiftAd.RequestX2Gift(() =>
         {
             GiftX2ButtonParent.SetActive(false);
 

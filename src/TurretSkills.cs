@@ -441,7 +441,7 @@ public class TurretSkills : ScriptableObject
     public TurretSkill Vulleter_3 { get { return getTurretInfo(Turret.ETurret.Vulleter, 3); } }
     [TabGroup("Vulleter")]
     [LabelText("Level 4")]
-    public TurretSkill Vullete_4 { get { return getTurretInfo(Turret.ETurret.Vulleter, 4); } }
+    public TurretSkill Vulleter_4 { get { return getTurretInfo(Turret.ETurret.Vulleter, 4); } }
 
     [TabGroup("Sonic")]
     [LabelText("Level 1")]
