@@ -291,7 +291,7 @@ public class BulletSettings   {
 		
 		
 		GameObject newBullet = WPool.Spawn(BulletPrefab,getBulletSpawn().position,getBulletSpawn().rotation);
-		string layerName = ((int)BulletLayer == 0)? "Bullet" : "EnemyBullet";
+		string layerName = (BulletLayer == EBulletLayer.Bullet)? "Bullet" : "EnemyBullet";
 		newBullet.layer = LayerMask.NameToLayer(layerName);
 		
 		//If Is Missile

@@ -346,7 +346,7 @@ public class GameUI : MonoBehaviour
     {
         if (levelups == null)
         {
-            levelups = FindObjectsOfType<BEBillboard3D>().ToList().Select(x => x.gameObject).ToList();
+            levelups = FindObjectsOfType<BEBillboard3D>().Select(x => x.gameObject).ToList();
         }
 
         foreach (var com in levelups)

@@ -31,7 +31,7 @@ public class ScreenShot : MonoBehaviour
         cam.orthographic = true;
         
         cam.transform.LookAt(TargetObject.transform.position+new Vector3(0,5.5f,0));
-        cam.orthographicSize = targetBounds.size.magnitude * 0.5f; ;
+        cam.orthographicSize = targetBounds.size.magnitude * 0.5f;
 
         cam.Render();
 
@@ -66,7 +66,7 @@ public class ScreenShot : MonoBehaviour
             setRenderer(SpawnPosition.transform.GetChild(i).gameObject, false);
             Destroy(SpawnPosition.transform.GetChild(i).gameObject);
         }
-        var go = enemyData.Spawn(SpawnPosition.position, (WayPoint)null, Quaternion.identity);
+        var go = enemyData.Spawn(SpawnPosition.position, null, Quaternion.identity);
         go.transform.parent = SpawnPosition;
         return go;
     }

@@ -125,7 +125,7 @@ public class TurretBuilder : MonoBehaviour
         
 
         yield return null;
-            Vector3 addPosition = new Vector3(0,0,0);
+            Vector3 addPosition = Vector3.zero;
         if (!CreatedTurretBase.getIsInBuildArea())
         {
             float angle = 0;
@@ -172,7 +172,6 @@ public class TurretBuilder : MonoBehaviour
     bool CheckAreaWithEdges(TurretBase tbase, Vector3 addPosition)
     {
 
-        bool isOkey = true;
         Transform edgeRays = tbase.transform.Find("EdgeRaycasts");
         foreach (Transform t in edgeRays)
         {
@@ -188,7 +187,7 @@ public class TurretBuilder : MonoBehaviour
             if (!isInArea) return false;
         }
 
-        return isOkey;
+        return true;
     }
     /// <summary>
     /// Turret kurulurken onaylanıp onaylanmadığını belirtir.
